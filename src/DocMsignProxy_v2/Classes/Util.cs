@@ -124,9 +124,8 @@ namespace DocMsignProxy_v2.Classes {
                     readbytes = data.Length;
                 }
             }
-            // Info requests keep their declared count untouched, so they complete only when that
-            // count is 0; a nonzero count on an info header leaves the slot waiting forever.
-            if (isinfo == false) Pcs[pos].Totabytes = Pcs[pos].Totabytes - readbytes;
+            // Every request, info requests included, counts the bytes read against its declared count.
+            Pcs[pos].Totabytes = Pcs[pos].Totabytes - readbytes;
             // More bytes arrived than the header declared, so the buffered data can't be trusted;
             // the slot is reset rather than passed to a device.
             if (Pcs[pos].Totabytes < 0) {
@@ -347,11 +346,10 @@ namespace DocMsignProxy_v2.Classes {
                     }
                     break;
                 case "TIME ":
-                    // The two reads of DateTime.Now are separate, so around midnight the date and
-                    // time parts can come from different days. Reply example: "00
-                    // 20240131/235959/".
-                    string yyyymmdd = DateTime.Now.ToString("yyyyMMdd");
-                    string hhmmss = DateTime.Now.ToString("HHmmss");
+                    // Reply example: "00 20240131/235959/".
+                    DateTime now = DateTime.Now;
+                    string yyyymmdd = now.ToString("yyyyMMdd");
+                    string hhmmss = now.ToString("HHmmss");
                     Pcs[pos].Data = "";
                     Pcs[pos].IPAdr = ""; Pcs[pos].serno = ""; Pcs[pos].Totabytes = 0; Pcs[pos].Indexdata = false;
                     CDevs[t].LastConnectedClient = "";
