@@ -46,11 +46,15 @@ namespace DocMsignProxy_v2.Tests {
         private void StartProxy(params Devices[] devices) {
             Util util = new Util();
             for (int i = 0; i < 10; i++) util.SaveDeviceSettings(i, i < devices.Length ? devices[i] : new Devices());
+            proxy = Program.Start(FreePort());
+        }
+
+        internal static int FreePort() {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            proxy = Program.Start(port);
+            return port;
         }
 
         private static string Header(string serial, string command, string count) {
@@ -176,10 +180,7 @@ namespace DocMsignProxy_v2.Tests {
     public class TcpServerTests {
         [Fact]
         public void HandlerErrorIsReportedAndClientsAreStillAnswered() {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            TcpServer server = new TcpServer { Port = ((IPEndPoint)probe.LocalEndpoint).Port };
-            probe.Stop();
+            TcpServer server = new TcpServer { Port = ProxyTests.FreePort() };
             List<Exception> errors = new List<Exception>();
             server.OnError += (s, e) => errors.Add(e);
             server.OnDataAvailable += connection => {
