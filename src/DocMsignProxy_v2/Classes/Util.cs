@@ -244,9 +244,9 @@ namespace DocMsignProxy_v2.Classes {
                     Pcs[pos].Data = "";
                     Pcs[pos].Data = "";
                     Pcs[pos].IPAdr = ""; Pcs[pos].serno = ""; Pcs[pos].Totabytes = 0; Pcs[pos].Indexdata = false;
-                    CDevs[t].BackupData = "";
-                    // The counter goes up whatever the result code is, failures included.
-                    CDevs[t].TotalSigned++;
+                    // Any result releases the device to other clients; only a successful EDAT is counted.
+                    CDevs[t].BackupData = ""; CDevs[t].LastConnectedClient = "";
+                    if (is_edat == 0) CDevs[t].TotalSigned++;
                     switch (is_edat) {
                         case 3:
                         case 13:
@@ -262,9 +262,6 @@ namespace DocMsignProxy_v2.Classes {
                             ws.sendData("+3 00/00/00");
                             break;
                         case 0:
-                            // Only a successful EDAT releases the device to other clients; an
-                            // error leaves it tied to this address.
-                            CDevs[t].LastConnectedClient = "";
                             ws.sendData("00 " + msg);
                             break;
                     }
