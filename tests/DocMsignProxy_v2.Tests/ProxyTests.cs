@@ -94,9 +94,9 @@ namespace DocMsignProxy_v2.Tests {
             Assert.Equal("00 28", Request(Any, "EDAT", Doc));
             Assert.Equal(0, Settings.Default.TotSigned0);
             Assert.Equal(1, Settings.Default.TotSigned1);
-            Assert.Matches("^00 ", Request("ESD00000002", "SIGN", Doc));
+            Assert.StartsWith("00 ", Request("ESD00000002", "SIGN", Doc));
             Assert.Equal("+3 00/00/00", Request(Any, "EDAT", "short"));
-            Assert.Matches("^00 ", Request("ESD00000002", "SIGN", Doc));
+            Assert.StartsWith("00 ", Request("ESD00000002", "SIGN", Doc));
         }
 
         [Fact]
