@@ -242,7 +242,6 @@ namespace DocMsignProxy_v2.Classes {
                     if (CDevs[t].SerialNO.Substring(0, 3) == "DLL") is_edat = SDE.Sign_E_DATA(CDevs[t], Pcs[pos].Data, ref msg);
                     else is_edat = ESD.Sign_E_DATA(CDevs[t], Pcs[pos].Data, ref msg);
                     Pcs[pos].Data = "";
-                    Pcs[pos].Data = "";
                     Pcs[pos].IPAdr = ""; Pcs[pos].serno = ""; Pcs[pos].Totabytes = 0; Pcs[pos].Indexdata = false;
                     // Any result releases the device to other clients; only a successful EDAT is counted.
                     CDevs[t].BackupData = ""; CDevs[t].LastConnectedClient = "";
@@ -382,21 +381,15 @@ namespace DocMsignProxy_v2.Classes {
         /// return 0.
         /// </summary>
         public int FindForReactivation(Devices[] CDevs) {
-            int cnt = 0;
-            int c = 0;
             string stat = "";
             for (int t = 0; t < 10; t++) {
                 if (CDevs[t].IsActive == true) {
-                    cnt = 1;
                     return 1;
                 }
             }
-            if (cnt == 0) {
-                for (int t = 0; t < 10; t++) {
-                    c = IsDevOnline(CDevs[t], ref stat);
-                    if (c == 0) {
-                        CDevs[t].IsActive = true;
-                    }
+            for (int t = 0; t < 10; t++) {
+                if (IsDevOnline(CDevs[t], ref stat) == 0) {
+                    CDevs[t].IsActive = true;
                 }
             }
             return 0;
