@@ -35,7 +35,7 @@ namespace DocMsignProxy_v2.Classes {
             int readbytes = 0;
             int is_sign = -1;
             int is_edat = -1;
-            int is_cust = -1;
+            int is_z = -1;
             int is_sfil = -1;
             int is_stat = -1;
             int is_sno = -1;
@@ -54,7 +54,7 @@ namespace DocMsignProxy_v2.Classes {
                         //{0A} NULLs #5# 00000001 15 filelen(filename+data) filename(17) [bytesdata]
                         break;
                     case "Z    ":
-                        is_cust = 1;
+                        is_z = 1;
                         //{0A}#9# 00000008 5 filelen(filename+data) filename(17)
                         break;
                     case "SFIL ":
@@ -76,13 +76,13 @@ namespace DocMsignProxy_v2.Classes {
                         break;
                 }
             }
-            if ((is_sign >= 0) || (is_edat >= 0) || (is_cust >= 0) || (is_sfil >= 0) || (is_stat >= 0) || (is_sno >= 0) ||
+            if ((is_sign >= 0) || (is_edat >= 0) || (is_z >= 0) || (is_sfil >= 0) || (is_stat >= 0) || (is_sno >= 0) ||
                 (is_time >= 0)) {
                 // Anything past the 40-character header is the first piece of payload and counts
                 // against the declared length.
                 if (data.Length > 40) islarge = true;
                 gotsocket = true;
-                if ((is_cust >= 0) || (is_sfil >= 0) || (is_stat >= 0) || (is_sno >= 0) || (is_time >= 0)) isinfo = true;
+                if ((is_z >= 0) || (is_sfil >= 0) || (is_stat >= 0) || (is_sno >= 0) || (is_time >= 0)) isinfo = true;
             }
             // Client state is keyed by remote address, so two requests interleaved from one
             // address share one buffer.
@@ -267,12 +267,12 @@ namespace DocMsignProxy_v2.Classes {
                     break;
                 case "Z    ":
                     //{0A}#9# 00000008 5 filelen(filename+data) filename(17)
-                    if (CDevs[t].SerialNO.Substring(0, 3) == "DLL") is_cust = SDE.IssueZreport(CDevs[t]);
-                    else is_cust = ESD.IssueZreport(CDevs[t]);
+                    if (CDevs[t].SerialNO.Substring(0, 3) == "DLL") is_z = SDE.IssueZreport(CDevs[t]);
+                    else is_z = ESD.IssueZreport(CDevs[t]);
                     Pcs[pos].Data = "";
                     Pcs[pos].IPAdr = ""; Pcs[pos].serno = ""; Pcs[pos].Totabytes = 0; Pcs[pos].Indexdata = false;
                     CDevs[t].BackupData = ""; CDevs[t].LastConnectedClient = "";
-                    switch (is_cust) {
+                    switch (is_z) {
                         case 3:
                         case 13:
                             ws.sendData("+7 0E/00/00");
